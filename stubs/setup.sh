@@ -9,11 +9,11 @@ if ! dpkg -s $paketi >/dev/null 2>&1; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends $paketi
 fi
 install -m 0700 printer/galridex /usr/lib/cups/backend/galridex
-pgrep -x cupsd >/dev/null || cupsd
-for i in $(seq 50); do lpstat -r >/dev/null 2>&1 && break; sleep 0.2; done
+lpstat -r | grep -q "is running" || cupsd
+for i in $(seq 50); do lpstat -r | grep -q "is running" && break; sleep 0.2; done
 for red in Etikete Liste; do
     mkdir -p /tmp/printers/$red
-    lpadmin -p $red -E -v galridex:/$red -m raw 2>/dev/null
+    lpadmin -p $red -E -v galridex:/$red -m raw
     cupsenable $red
     cupsaccept $red
 done
