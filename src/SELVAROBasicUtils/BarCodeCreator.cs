@@ -7,7 +7,8 @@ using ZXing.Common;
 namespace SELVAROBasicUtils
 {
     /// <summary>
-    /// Draws an EAN-13 barcode (the symbology the SBPL path asks the printer for) and returns it as BMP bytes.
+    /// Draws an EAN-13 barcode (the symbology the SBPL path asks the printer for) and returns it
+    /// as BMP bytes.
     /// </summary>
     public class BarCodeCreator
     {
