@@ -59,12 +59,13 @@ namespace GalriDex.Porudzbine
             if (report != null)
             {
                 FileInfo fi = new FileInfo(path);
-                ReportPrinter reporter = new ReportPrinter(report);
-                reporter.DocumentName = fi.Name;
-                // The PDF is written before any printing; an existing file at the path is handled
-                // by ReportPrinter.
-                reporter.OutputToPDF(fi.FullName);
-                reporter.Dispose();
+                using (ReportPrinter reporter = new ReportPrinter(report))
+                {
+                    reporter.DocumentName = fi.Name;
+                    // The PDF is written before any printing; an existing file at the path is
+                    // handled by ReportPrinter.
+                    reporter.OutputToPDF(fi.FullName);
+                }
             }
         }
 
@@ -73,13 +74,14 @@ namespace GalriDex.Porudzbine
             if(report!=null)
             {
                 FileInfo fi = new FileInfo(path);
-                ReportPrinter reporter = new ReportPrinter(report);
-                reporter.DocumentName = fi.Name;
-                reporter.OutputToPDF(fi.FullName);
-                reporter.PrinterSettings.PrinterName = printername;
-                // PrintAndSave always writes the PDF first, then prints to the named printer.
-                reporter.Print();
-                reporter.Dispose();
+                using (ReportPrinter reporter = new ReportPrinter(report))
+                {
+                    reporter.DocumentName = fi.Name;
+                    reporter.OutputToPDF(fi.FullName);
+                    reporter.PrinterSettings.PrinterName = printername;
+                    // PrintAndSave always writes the PDF first, then prints to the named printer.
+                    reporter.Print();
+                }
             }
         }
 

@@ -69,14 +69,15 @@ namespace GalriDex.Porudzbine
                         {
                             using (FileStream fs = resFI.OpenRead())
                             {
-                                // If loading fails, the exception is swallowed and inited stays
-                                // false.
+                                // If loading fails, the catch below hands the exception on, and
+                                // the outer catch names the file and the language.
                                 report.LoadReportDefinition(fs);
                                 inited = true;
                             }                            
                         }
                         catch(Exception)
                         {
+                            throw;
                         }
                     }
                     else
@@ -105,8 +106,8 @@ namespace GalriDex.Porudzbine
                 }
                 catch(Exception)
                 {
-                    // Only errors outside the inner try blocks get here, for example when the
-                    // assembly location cannot be resolved.
+                    // A language file that fails to load gets here, as do errors outside the inner
+                    // try blocks, for example when the assembly location cannot be resolved.
                     throw new Exception("Ne mogu da učitam RDLC fajl: '" + resFI?.FullName + "', za jezik: " + jezik + ".");
                 }
                 
@@ -129,12 +130,13 @@ namespace GalriDex.Porudzbine
             if(report!=null)
             {
                 FileInfo fi = new FileInfo(path);
-                ReportPrinter reporter = new ReportPrinter(report);
-                reporter.DocumentName = fi.Name;
-                reporter.OutputToPDF(fi.FullName);
-                reporter.PrinterSettings.PrinterName = printername;
-                reporter.Print();
-                reporter.Dispose();
+                using (ReportPrinter reporter = new ReportPrinter(report))
+                {
+                    reporter.DocumentName = fi.Name;
+                    reporter.OutputToPDF(fi.FullName);
+                    reporter.PrinterSettings.PrinterName = printername;
+                    reporter.Print();
+                }
             }
         }
 

@@ -39,6 +39,7 @@ namespace GalriDex.Prijem {
                     }
                 }
             }
+            mre.Dispose();
             #endregion
             if (deklaracija != null) {
                 if (!Preferences.lblSBPLPrinting) {

@@ -45,14 +45,14 @@ namespace GalriDex.Prijem {
             // Does nothing until LoadReport has run.
             if (report != null) {
                 System.IO.FileInfo fi = new System.IO.FileInfo(path);
-                ReportPrinter rp = new ReportPrinter(report);
-                // Only the file name becomes the document name, e.g. lista.pdf from
-                // C:\out\lista.pdf.
-                rp.DocumentName = fi.Name;
-                rp.OutputToPDF(fi.FullName);
-                rp.PrinterSettings.PrinterName = printername;
-                rp.Print();
-                rp.Dispose();
+                using (ReportPrinter rp = new ReportPrinter(report)) {
+                    // Only the file name becomes the document name, e.g. lista.pdf from
+                    // C:\out\lista.pdf.
+                    rp.DocumentName = fi.Name;
+                    rp.OutputToPDF(fi.FullName);
+                    rp.PrinterSettings.PrinterName = printername;
+                    rp.Print();
+                }
             }
         }
 

@@ -102,7 +102,7 @@ namespace GalriDex.Prijem
 
                 skiniNasaSL(dd.proizvodjac);
 
-                retStr += ESC + "A" + ESC;
+                retStr += ESC + "A";
                 retStr += ESC + "PS";
                 // The barcode is only emitted when a barcode string exists; %1 rotates it, and %0
                 // below sets rotation back to normal for the text.
