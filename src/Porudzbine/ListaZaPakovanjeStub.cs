@@ -49,8 +49,8 @@ namespace GalriDex.Porudzbine
             {
                 // Picks the language code shared by the most orders; on a tie, the first group in
                 // order of appearance wins.
-                var zaNabavku = porudzbine.GroupBy(pr => pr.kodJezika).OrderByDescending(grp => grp.Count()).FirstOrDefault();
-                jezik = zaNabavku != null ? zaNabavku.Key : null;
+                var najcesciJezik = porudzbine.GroupBy(pr => pr.kodJezika).OrderByDescending(grp => grp.Count()).FirstOrDefault();
+                jezik = najcesciJezik != null ? najcesciJezik.Key : null;
 
                 if (jezik != null)
                 {

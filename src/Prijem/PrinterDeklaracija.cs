@@ -188,13 +188,13 @@ namespace GalriDex.Prijem
 
                     zeroREct.Y = topRuler;
                     zeroREct.Height = txtH1*2;
-                    Rectangle MerilatorRect = zeroREct;
+                    Rectangle proizvRect = zeroREct;
                     X = Convert.ToInt32(e.Graphics.MeasureString("Proizvođač: ", font1).Width);
-                    MerilatorRect.X += X;
-                    MerilatorRect.Width -= X;
+                    proizvRect.X += X;
+                    proizvRect.Width -= X;
 
                     e.Graphics.DrawString("Proizvođač: ", font1, Brushes.Black, zeroREct);
-                    e.Graphics.DrawString(data.proizvodjac, font1, Brushes.Black, MerilatorRect);
+                    e.Graphics.DrawString(data.proizvodjac, font1, Brushes.Black, proizvRect);
 
                     topRuler += txtH1*2 + prored;
 

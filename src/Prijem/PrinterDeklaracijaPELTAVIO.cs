@@ -79,37 +79,37 @@ namespace GalriDex.Prijem {
             // Each page takes exactly one queued copy; a null entry gives an empty page.
             DeklaracijaData poDeklaraciji = deklaracije.Dequeue();
             if (poDeklaraciji != null) {
-                Rectangle sirina = new Rectangle(e.PageBounds.Left, e.PageBounds.Top, e.PageBounds.Width, e.PageBounds.Height);
-                int startX = sirina.Left + e.PageSettings.Margins.Left + topLeftOffset,
-                    startY = sirina.Top + e.PageSettings.Margins.Top + topLeftOffset + topOffset;
+                Rectangle strana = new Rectangle(e.PageBounds.Left, e.PageBounds.Top, e.PageBounds.Width, e.PageBounds.Height);
+                int startX = strana.Left + e.PageSettings.Margins.Left + topLeftOffset,
+                    startY = strana.Top + e.PageSettings.Margins.Top + topLeftOffset + topOffset;
 
                 Font font = PrinterDeklaracijaPELTAVIO.font_a7n;
-                RectangleF prostokutOpis;
+                RectangleF okvir;
                 String s = "OPIS ARTIKLA: ";
                 SizeF velDim = e.Graphics.MeasureString(s, font);
                 // Clearing paints the whole page white before any text is drawn.
                 e.Graphics.Clear(Color.White);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 font = PrinterDeklaracijaPELTAVIO.font_a7b;
                 s = poDeklaraciji.artikal;
                 SizeF velPod = e.Graphics.MeasureString(s, font);
                 // A description too wide for one line is drawn in a box two lines high, letting it
                 // wrap, and the cursor moves down two lines.
-                if (startX + velDim.Width + velPod.Width > sirina.Width) {
-                    prostokutOpis = new RectangleF(startX + velDim.Width, startY, sirina.Width - velDim.Width, velDim.Height * 2);
-                    e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                if (startX + velDim.Width + velPod.Width > strana.Width) {
+                    okvir = new RectangleF(startX + velDim.Width, startY, strana.Width - velDim.Width, velDim.Height * 2);
+                    e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                     startY = startY + ((Int32)velDim.Height) * 2 + prored;
                 } else {
-                    prostokutOpis = new RectangleF(startX + velDim.Width, startY, sirina.Width - velDim.Width, velDim.Height);
-                    e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                    okvir = new RectangleF(startX + velDim.Width, startY, strana.Width - velDim.Width, velDim.Height);
+                    e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                     startY = startY + ((Int32)velDim.Height) + prored;
                 }
                 font = PrinterDeklaracijaPELTAVIO.font_a7n;
                 s = "Proizvođačev br.: ";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 s = poDeklaraciji.artikalno;
                 font = PrinterDeklaracijaPELTAVIO.font_a7b;
                 // Drawn at a point rather than in a box, so it never wraps.
@@ -120,44 +120,44 @@ namespace GalriDex.Prijem {
                 font = PrinterDeklaracijaPELTAVIO.font_a6;
                 s = "Zemlja porijekla: Nemačka";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 startY = startY + ((Int32)velDim.Height) + manjiprored;
                 s = "Proizvođač: FEBI BILSTEIN";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 startY = startY + ((Int32)velDim.Height) + manjiprored;
                 s = "Adresa: Wilhelmstr. 47, 58256 Ennepetal";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 startY = startY + ((Int32)velDim.Height) + manjiprored;
                 s = "Br. telefona: +381 11 555-0100";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 startY = startY + ((Int32)velDim.Height) + manjiprored;
                 s = "Uvoznik: Auto Talrario d.o.o.";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 startY = startY + ((Int32)velDim.Height) + manjiprored;
                 s = "Adresa: Glavna br.1";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 startY = startY + ((Int32)velDim.Height) + manjiprored;
                 s = "Lokacija: Banja Luka";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 startY = startY + ((Int32)velDim.Height) + prored;
                 font = PrinterDeklaracijaPELTAVIO.font_a7;
                 s = "Barkod:";
                 velDim = e.Graphics.MeasureString(s, font);
-                prostokutOpis = new RectangleF(startX, startY, velDim.Width, velDim.Height);
-                e.Graphics.DrawString(s, font, Brushes.Black, prostokutOpis);
+                okvir = new RectangleF(startX, startY, velDim.Width, velDim.Height);
+                e.Graphics.DrawString(s, font, Brushes.Black, okvir);
                 font = PrinterDeklaracijaPELTAVIO.font_a7b;
                 s = poDeklaraciji.barkodstr;
                 e.Graphics.DrawString(s, font, Brushes.Black, startX + velDim.Width, startY);
