@@ -258,14 +258,12 @@ namespace GalriDex.Prijem
         /// </summary>
         private static int ToHoInch(int millimeters)
         {
-            int inches = (int)Math.Round(millimeters / 0.254);
-            return inches;
+            return (int)Math.Round(millimeters / 0.254);
         }
 
         private static int ToHoInch(double millimeters)
         {
-            int inches = (int)Math.Round(millimeters / 0.254);
-            return inches;
+            return (int)Math.Round(millimeters / 0.254);
         }
 
         bool disposing = false;

@@ -16,17 +16,17 @@ namespace GalriDex.Prijem {
         /// Sizes are in hundredths of an inch, the PrintDocument unit: 44 mm gives 173 and 7 mm
         /// gives 28.
         /// </summary>
-        private static Int32 BCw = (Int32)ToHoInch(44);
-        private static Int32 BCh = (Int32)ToHoInch(7);
+        private static Int32 BCw = ToHoInch(44);
+        private static Int32 BCh = ToHoInch(7);
 
         /// <summary>
         /// 1 mm gives 4; topLeftOffset is added to both X and Y, so with zero margins text starts
         /// at (4, 8).
         /// </summary>
-        private static Int32 topLeftOffset = (Int32)ToHoInch(1);
-        private static Int32 topOffset = (Int32)ToHoInch(1);
-        private static Int32 prored = (Int32)ToHoInch(0);
-        private static Int32 manjiprored = (Int32)ToHoInch(0);
+        private static Int32 topLeftOffset = ToHoInch(1);
+        private static Int32 topOffset = ToHoInch(1);
+        private static Int32 prored = ToHoInch(0);
+        private static Int32 manjiprored = ToHoInch(0);
 
         static Font font_a6 = new Font("Arial", 6),
             font_a7 = new Font("Arial", 7),
@@ -36,8 +36,8 @@ namespace GalriDex.Prijem {
         /// <summary>
         /// 50 x 40 mm gives 197 x 157 hundredths of an inch.
         /// </summary>
-        private static Size defaultPageSize = new Size((Int32)ToHoInch(50), (Int32)ToHoInch(40));
-        private static Margins defaultMargins = new Margins((Int32)ToHoInch(0), (Int32)ToHoInch(0), (Int32)ToHoInch(0), (Int32)ToHoInch(0));
+        private static Size defaultPageSize = new Size(ToHoInch(50), ToHoInch(40));
+        private static Margins defaultMargins = new Margins(ToHoInch(0), ToHoInch(0), ToHoInch(0), ToHoInch(0));
         private PageSettings _pageSettings;
         private Int16 _currentPage = 0;
         private Queue<DeklaracijaData> deklaracije = null;
@@ -192,13 +192,11 @@ namespace GalriDex.Prijem {
         private static Int32 ToHoInch(Int32 millimeters) {
             // Converts millimetres to hundredths of an inch, rounding: 7 / 0.254 = 27.56, giving
             // 28.
-            Int32 hoInch = (Int32)Math.Round(((Double)millimeters) / 0.254);
-            return hoInch;
+            return (Int32)Math.Round(millimeters / 0.254);
         }
 
         private static Int32 ToHoInch(Double millimeters) {
-            Int32 hoInch = (Int32)Math.Round(millimeters / 0.254);
-            return hoInch;
+            return (Int32)Math.Round(millimeters / 0.254);
         }
 
         #region "IPrinterDeklaracija Methods"

@@ -158,14 +158,12 @@ namespace GalriDex.Prijem
 
         private static int ToDots(int inches)
         {
-            int dots = (int)Math.Round(inches * DPI);
-            return dots;
+            return (int)Math.Round(inches * DPI);
         }
 
         private static int ToDots(double inches)
         {
-            int dots = (int)Math.Round(inches * DPI);
-            return dots;
+            return (int)Math.Round(inches * DPI);
         }
 
         /// <summary>
@@ -182,7 +180,6 @@ namespace GalriDex.Prijem
             {
                 if (instr.Length > charP)
                 {
-                    int L = instr.Length;
                     int iLast = instr.Substring(0, charP).LastIndexOf(' ');
                     if (iLast > 0)
                     {
