@@ -43,7 +43,7 @@ namespace GalriDex.Prijem
         char ESC = (char)27;
         private int printSpeed = 4;
         /// <summary>
-        /// Despite the comment, 1.576 in is 40 mm, and 1.97 in is 50 mm.
+        /// The label size in inches: 1.576 in is 40 mm, and 1.97 in is 50 mm.
         /// </summary>
         private double labelH = 1.576; //inches 40mm
         private double labelV = 1.97; //inches 50mm
@@ -121,31 +121,31 @@ namespace GalriDex.Prijem
                 {
                     retStr += ESC + "H0081" + ESC + "V0087" + ESC + "L0202" + ESC + font1 + dd.brojPolice2;
                 }
-                retStr += ESC + "H0198" + ESC + "V0123" + ESC + "L0101" + ESC + "M" + skiniNasaSL(dd.artikalno);
+                retStr += ESC + "H0198" + ESC + "V0123" + ESC + "L0101" + ESC + font3 + skiniNasaSL(dd.artikalno);
                 if (!dd.deljena)
                 {
                     retStr += ESC + "H0081" + ESC + "V0014" + ESC + "L0102" + ESC + font1 + skiniNasaSL(dd.artikal);                    
                     //2. Tacka:
-                    retStr += ESC + "H0081" + ESC + "V0123" + ESC + "L0101" + ESC + "XS" + H_katbr;
+                    retStr += ESC + "H0081" + ESC + "V0123" + ESC + "L0101" + ESC + font1 + H_katbr;
                     //3. Tacka:
-                    retStr += ESC + "H0081" + ESC + "V0147" + ESC + "L0101" + ESC + "XS" + H_primena;
+                    retStr += ESC + "H0081" + ESC + "V0147" + ESC + "L0101" + ESC + font1 + H_primena;
                     retStr += ESC + "H0164" + ESC + "V0147" + ESC + "L0101" + ESC + font1 + skiniNasaSL(dd.primena);
                     //4. Tacka:
-                    retStr += ESC + "H0081" + ESC + "V0171" + ESC + "L0101" + ESC + "XS" + H_proizv;
-                    retStr += ESC + "H0190" + ESC + "V0171" + ESC + "L0101" + ESC + "S" + proizvodjac1;
+                    retStr += ESC + "H0081" + ESC + "V0171" + ESC + "L0101" + ESC + font1 + H_proizv;
+                    retStr += ESC + "H0190" + ESC + "V0171" + ESC + "L0101" + ESC + font2 + proizvodjac1;
                     if (proizvodjac2 != null)
                     {
-                        retStr += ESC + "H0190" + ESC + "V0196" + ESC + "L0101" + ESC + "S" + proizvodjac2;
+                        retStr += ESC + "H0190" + ESC + "V0196" + ESC + "L0101" + ESC + font2 + proizvodjac2;
                     }
                     //5. Tacka:
-                    retStr += ESC + "H0081" + ESC + "V0220" + ESC + "L0101" + ESC + "XS" + H_zemlja;
+                    retStr += ESC + "H0081" + ESC + "V0220" + ESC + "L0101" + ESC + font1 + H_zemlja;
                     retStr += ESC + "H0220" + ESC + "V0220" + ESC + "L0101" + ESC + font1 + skiniNasaSL(dd.zemlja);
                     //6. Tacka:
-                    retStr += ESC + "H0081" + ESC + "V0245" + ESC + "L0101" + ESC + "XS" + C_RokUpo;
+                    retStr += ESC + "H0081" + ESC + "V0245" + ESC + "L0101" + ESC + font1 + C_RokUpo;
                     //7. Tacka:
-                    retStr += ESC + "H0081" + ESC + "V0269" + ESC + "L0101" + ESC + "XS" + H_uvoznik;
-                    retStr += ESC + "H0156" + ESC + "V0269" + ESC + "L0102" + ESC + "XU" + uvoznik1;
-                    retStr += ESC + "H0156" + ESC + "V0293" + ESC + "L0102" + ESC + "XU" + uvoznik2;
+                    retStr += ESC + "H0081" + ESC + "V0269" + ESC + "L0101" + ESC + font1 + H_uvoznik;
+                    retStr += ESC + "H0156" + ESC + "V0269" + ESC + "L0102" + ESC + font1b + uvoznik1;
+                    retStr += ESC + "H0156" + ESC + "V0293" + ESC + "L0102" + ESC + font1b + uvoznik2;
                 }
                 // A zero or negative copy count still prints one label, unlike PrinterDeklaracija,
                 // which prints none.
