@@ -65,19 +65,11 @@ namespace GalriDex.Porudzbine
                     resFI = new FileInfo(basedir + "\\Porudzbine\\ListaZaPakovanje" + ending + ".rdlc");
                     if (resFI.Exists)
                     {
-                        try
+                        using (FileStream fs = resFI.OpenRead())
                         {
-                            using (FileStream fs = resFI.OpenRead())
-                            {
-                                // If loading fails, the catch below hands the exception on, and
-                                // the outer catch names the file and the language.
-                                report.LoadReportDefinition(fs);
-                                inited = true;
-                            }                            
-                        }
-                        catch(Exception)
-                        {
-                            throw;
+                            // If loading fails, the outer catch names the file and the language.
+                            report.LoadReportDefinition(fs);
+                            inited = true;
                         }
                     }
                     else
@@ -107,7 +99,7 @@ namespace GalriDex.Porudzbine
                 catch(Exception)
                 {
                     // A language file that fails to load gets here, as do errors outside the inner
-                    // try blocks, for example when the assembly location cannot be resolved.
+                    // try block, for example when the assembly location cannot be resolved.
                     throw new Exception("Ne mogu da učitam RDLC fajl: '" + resFI?.FullName + "', za jezik: " + jezik + ".");
                 }
                 
